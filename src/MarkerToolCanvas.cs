@@ -1033,7 +1033,7 @@ namespace MarkerTool
 				panelToolBar.Location = new Point( panelToolBar.Location.X + displacement.X, panelToolBar.Location.Y + displacement.Y );
 				
 				// Prevent move beyond the main screen.
-				if( !Bounds.Contains( panelToolBar.Left, Bounds.Y ) )
+				if( panelToolBar.Left < Bounds.Left )
 				{
 					panelToolBar.Left = Bounds.Left;
 				}
@@ -1041,7 +1041,7 @@ namespace MarkerTool
 				{
 					panelToolBar.Left = Bounds.Right - panelToolBar.Width;
 				}
-				if( !Bounds.Contains( Bounds.X, panelToolBar.Top ) )
+				if( panelToolBar.Top < Bounds.Top )
 				{
 					panelToolBar.Top = Bounds.Top;
 				}
