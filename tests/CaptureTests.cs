@@ -15,9 +15,11 @@ namespace MarkerTool.Tests
 			window.BackColor = green;
 			window.StartPosition = FormStartPosition.Manual;
 			window.Bounds = new Rectangle( 100, 100, 200, 200 );
+			bool painted = false;
+			window.Paint += delegate { painted = true; };
 			Thread thread = new Thread( () => Application.Run( window ) );
 			thread.Start();
-			Overlay.Wait( () => window.Visible );
+			Overlay.Wait( () => painted );
 			Thread.Sleep( 500 );
 			Point middle = (Point)window.Invoke( (System.Func<Point>)( () => window.PointToScreen( new Point( 100, 100 ) ) ) );
 			try
