@@ -107,7 +107,7 @@ namespace MarkerTool.Tests
 				Overlay.Drag( canvas, 400, 400, 450, 400 );
 				Assert.True( IsColor( canvas, Color.Red, 100, 150 ) );
 
-				Overlay.Drag( canvas, 100, 150, 150, 150 );
+				Overlay.Drag( canvas, 100, 150, 120, 150, 150, 150 );
 				Assert.False( IsColor( canvas, Color.Red, 100, 150 ) );
 				Assert.True( IsColor( canvas, Color.Red, 150, 150 ) );
 				Assert.True( IsColor( canvas, Color.Red, 250, 200 ) );

@@ -15,6 +15,7 @@ namespace MarkerTool.Tests
 				MarkerToolCanvas first = overlay.Start();
 				Assert.True( first.Visible && first.TopMost );
 				Assert.Equal( Screen.PrimaryScreen.Bounds, first.Bounds );
+				Assert.True( Overlay.Button( first, "Free Hand" ).Pushed );
 
 				MarkerToolCanvas second = overlay.Start();
 				Assert.NotSame( first, second );
