@@ -60,7 +60,7 @@ namespace DrawControl
 
 		public Canvas()
 		{
-			SetStyle( ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer | ControlStyles.UserPaint, true );
+			SetStyle( ControlStyles.AllPaintingInWmPaint | ControlStyles.UserPaint, true );
 		}
 
 		public void Initialize()
@@ -153,6 +153,7 @@ namespace DrawControl
 		/// </summary>
 		public void SetBackgroundImage( Image image, bool stretch, bool refresh )
 		{
+			SetStyle( ControlStyles.OptimizedDoubleBuffer, true );
 			BackgroundImageLayout = stretch ? ImageLayout.Stretch : ImageLayout.None;
 			BackgroundImage = image;
 			RefreshIf( refresh );
@@ -178,6 +179,18 @@ namespace DrawControl
 			if( GraphAdded != null )
 			{
 				GraphAdded( graph );
+			}
+		}
+
+		/// <summary>
+		/// Until it has a background the canvas paints nothing, not even a double buffer, so the
+		/// screen under it stays as it is for the capture that the owner takes on activation.
+		/// </summary>
+		protected override void OnPaintBackground( PaintEventArgs e )
+		{
+			if( BackgroundImage != null )
+			{
+				base.OnPaintBackground( e );
 			}
 		}
 
