@@ -205,9 +205,16 @@ namespace MarkerTool
 		{
 			try
 			{
-				Close();
-				// Close runs first and raises Closing, which notifies the owner. Errors from both
-				// calls are ignored, and the result is always 0.
+				if( InvokeRequired )
+				{
+					BeginInvoke( new MethodInvoker( Close ) );
+				}
+				else
+				{
+					Close();
+				}
+				// Close is handed to the dialog's own thread and raises Closing there, which notifies
+				// the owner. Errors from both calls are ignored, and the result is always 0.
 				guiWorker.Interrupt();
 			}
 			catch( Exception )
