@@ -250,7 +250,7 @@ namespace MarkerTool
 			switch( property )
 			{
 			case Property.Language:
-				returnObject = (Object)language;
+				returnObject = language;
 				break;
 			}
 			return returnObject;
@@ -459,7 +459,7 @@ namespace MarkerTool
 			// 
 			// panelToolBar
 			// 
-			this.panelToolBar.BackColor = System.Drawing.Color.FromArgb( ( (System.Byte)( 103 ) ), ( (System.Byte)( 161 ) ), ( (System.Byte)( 219 ) ) );
+			this.panelToolBar.BackColor = System.Drawing.Color.FromArgb( 103, 161, 219 );
 			this.panelToolBar.Controls.Add( this.toolBar );
 			this.panelToolBar.Location = new System.Drawing.Point( 96, 24 );
 			this.panelToolBar.Name = "panelToolBar";
@@ -864,16 +864,14 @@ namespace MarkerTool
 				brush = new SolidBrush( SystemColors.Highlight );
 			}
 
-			Rectangle rectangle = new Rectangle( e.Bounds.X, e.Bounds.Y, e.Bounds.Width, e.Bounds.Height );
-			e.Graphics.FillRectangle( brush, rectangle );
+			e.Graphics.FillRectangle( brush, e.Bounds );
 			brush.Dispose();
 
 			// The sample line is drawn at the vertical middle of the inner rectangle. For a
 			// 20-pixel item the inner height is 18, the middle is 9, and the line is drawn 9
 			// pixels above rect.Bottom.
 			int lineMiddleHeight = rect.Height / 2;
-			double lineMiddleHeightD = (double)lineMiddleHeight;
-			int lineBottom = rect.Bottom - System.Convert.ToInt16( lineMiddleHeightD );
+			int lineBottom = rect.Bottom - lineMiddleHeight;
 			e.Graphics.DrawLine( pen, new Point( rect.X + 4, lineBottom ), new Point( rect.X + rect.Width - 2, lineBottom ) );
 			pen.Dispose();
 		}
