@@ -1105,7 +1105,7 @@ namespace MarkerTool
 			}
 		}
 
-		public bool setLocalCulture( string cult )
+		public bool setLocalCulture( string culture )
 		{
 			bool returnValue;
 			try
@@ -1113,7 +1113,7 @@ namespace MarkerTool
 				// This sets the UI culture of the calling thread only. The file-based
 				// ResourceManager uses that culture when GetString is called without a culture
 				// argument.
-				Thread.CurrentThread.CurrentUICulture = new CultureInfo( cult );
+				Thread.CurrentThread.CurrentUICulture = new CultureInfo( culture );
 				// The resources are looked up as .resources files named after resourceName in the
 				// process's current directory. They are not read from the assembly, so the working
 				// directory decides which files are found.
@@ -1157,16 +1157,16 @@ namespace MarkerTool
 
 		private string getLocalizedText( string refname )
 		{
-			string objectName = null;
+			string localizedText = null;
 			try
 			{
-				objectName = resourceManager.GetString( refname );
+				localizedText = resourceManager.GetString( refname );
 			}
 			catch(Exception)
 			{
-				objectName = null;
+				localizedText = null;
 			}
-			return objectName;
+			return localizedText;
 		} 
 
 		private System.Drawing.Image CaptureScreen()
